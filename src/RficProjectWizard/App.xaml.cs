@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace RficProjectWizard
+{
+    public partial class App : Application
+    {
+    }
+}
