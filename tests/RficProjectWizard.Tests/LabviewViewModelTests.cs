@@ -68,6 +68,21 @@ namespace RficProjectWizard.Tests
         }
 
         [Fact]
+        public void NameProject_PathFollowsFromNameWithParentheses_StopsOnceEditedByHand()
+        {
+            var page = CreatePage(StubProgramFiles);
+            var documents = Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments);
+
+            page.LabviewProjectName = "Project (2)";
+            page.LabviewProjectName = "Final";
+            Assert.Equal(documents + @"\Final", page.ScenarioTargetPath);
+
+            page.ScenarioTargetPath = @"C:\Work\Other";
+            page.LabviewProjectName = "Later";
+            Assert.Equal(@"C:\Work\Other", page.ScenarioTargetPath);
+        }
+
+        [Fact]
         public void ChooseTargetFolder_ScenManagerHoldsSamePath()
         {
             var page = CreatePage(StubProgramFiles);

@@ -90,9 +90,9 @@ namespace RficProjectWizard.ViewModels
                     // Last folder of the current path, e.g. "C:\Work\Project1" gives "Project1".
                     // It is empty before the first name is assigned.
                     var preProjName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name; ;
-                    // The old name is used as a regular expression anchored at the end, so this
-                    // matches while the folder still ends with that name.
-                    var preProName = _labviewProjectName + "$";
+                    // The old name, escaped so that ( ) . + are taken literally, is matched at the
+                    // end, so this matches while the folder still ends with that name.
+                    var preProName = Regex.Escape(_labviewProjectName ?? "") + "$";
                     var linuxPathFix = "";
                     // Follow the name only on the first assignment or while the user has not
                     // changed the folder by hand.
@@ -104,7 +104,7 @@ namespace RficProjectWizard.ViewModels
                             // "Project1" to "Proj2" turns "C:\Work\Project1" into "C:\Work", then
                             // "C:\Work\Proj2". On the first call the old name is null, so only a
                             // trailing backslash is removed.
-                            var startingPath = @"\\" + _labviewProjectName + "$";
+                            var startingPath = @"\\" + Regex.Escape(_labviewProjectName ?? "") + "$";
                             if (!string.IsNullOrEmpty(ScenarioTargetPath))
                             {
                                 linuxPathFix = Regex.Replace(ScenarioTargetPath, startingPath, "");
