@@ -90,9 +90,9 @@ namespace RficProjectWizard.ViewModels
                     // Last folder of the current path, e.g. "C:\Work\Project1" gives "Project1".
                     // It is empty before the first name is assigned.
                     var preProjName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name; ;
-                    // The old name, escaped so that ( ) . + are taken literally, is matched at the
-                    // end, so this matches while the folder still ends with that name.
-                    var preProName = Regex.Escape(_labviewProjectName ?? "") + "$";
+                    // The old name, escaped so that ( ) . + are taken literally, is matched as the
+                    // whole folder name, so this matches only while the folder still carries that name.
+                    var preProName = @"(^|\\)" + Regex.Escape(_labviewProjectName ?? "") + "$";
                     var linuxPathFix = "";
                     // Follow the name only on the first assignment or while the user has not
                     // changed the folder by hand.
