@@ -91,7 +91,8 @@ namespace RficProjectWizard.ViewModels
                     // It is empty before the first name is assigned.
                     var preProjName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name; ;
                     // The old name, escaped so that ( ) . + are taken literally, is matched as the
-                    // whole folder name, so this matches only while the folder still carries that name.
+                    // whole folder name, or after a backslash where Name keeps them (Mono), so this
+                    // matches only while the folder still carries that name.
                     var preProName = @"(^|\\)" + Regex.Escape(_labviewProjectName ?? "") + "$";
                     var linuxPathFix = "";
                     // Follow the name only on the first assignment or while the user has not
