@@ -19,8 +19,7 @@ namespace RficProjectWizard.Controls
         /// </summary>
         private void btnProjectPathDialog_click(object sender, RoutedEventArgs e)
         {
-            RoutedEventArgs newEventArgs = new RoutedEventArgs(UserControlBase.ProjectPathDialogEvent);
-            RaiseEvent(newEventArgs);
+            RaiseEvent(new RoutedEventArgs(UserControlBase.ProjectPathDialogEvent));
         }
 
         /// <summary>

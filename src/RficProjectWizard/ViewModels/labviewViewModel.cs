@@ -5,7 +5,6 @@ using System.IO;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
 
-using RficProjectWizard.ViewModels;
 using PlatformHandlers;
 
 namespace RficProjectWizard.ViewModels
@@ -89,7 +88,7 @@ namespace RficProjectWizard.ViewModels
 
                     // Last folder of the current path, e.g. "C:\Work\Project1" gives "Project1".
                     // It is empty before the first name is assigned.
-                    var preProjName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name; ;
+                    var preProjName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name;
                     // The old name, escaped so that ( ) . + are taken literally, is matched as the
                     // whole folder name, or after a backslash where Name keeps them (Mono), so this
                     // matches only while the folder still carries that name.
@@ -110,7 +109,7 @@ namespace RficProjectWizard.ViewModels
                             {
                                 linuxPathFix = Regex.Replace(ScenarioTargetPath, startingPath, "");
                             }
-                            ScenarioTargetPath = (linuxPathFix + (@"\"+value));
+                            ScenarioTargetPath = linuxPathFix + @"\" + value;
                         }
                         else
                         {
