@@ -56,16 +56,16 @@ namespace RficProjectWizard.Controls
                 }
                 else
                 {
-                    bool foundUnchecked = true;
+                    bool allChecked = true;
                     foreach (ScenarioCheckListItem sc in scenItems)
                     {
                         if (!sc.IsSelected)
                         {
-                            foundUnchecked = false;
+                            allChecked = false;
                             break;
                         }
                     }
-                    chkAllItems.IsChecked = foundUnchecked;
+                    chkAllItems.IsChecked = allChecked;
                 }
         }
 

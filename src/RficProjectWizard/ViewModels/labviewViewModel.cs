@@ -88,15 +88,15 @@ namespace RficProjectWizard.ViewModels
 
                     // Last folder of the current path, e.g. "C:\Work\Project1" gives "Project1".
                     // It is empty before the first name is assigned.
-                    var preProjName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name;
+                    var lastFolderName = string.IsNullOrEmpty(_labviewProjectName) ? "" : new DirectoryInfo(ScenarioTargetPath).Name;
                     // The old name, escaped so that ( ) . + are taken literally, is matched as the
                     // whole folder name, or after a backslash where Name keeps them (Mono), so this
                     // matches only while the folder still carries that name.
-                    var preProName = @"(^|\\)" + Regex.Escape(_labviewProjectName ?? "") + "$";
-                    var linuxPathFix = "";
+                    var oldNamePattern = @"(^|\\)" + Regex.Escape(_labviewProjectName ?? "") + "$";
+                    var parentPath = "";
                     // Follow the name only on the first assignment or while the user has not
                     // changed the folder by hand.
-                    if (string.IsNullOrEmpty(_labviewProjectName) || Regex.IsMatch(preProjName, preProName))
+                    if (string.IsNullOrEmpty(_labviewProjectName) || Regex.IsMatch(lastFolderName, oldNamePattern))
                     {
                         if (updatePathWProjectName)
                         {
@@ -104,12 +104,12 @@ namespace RficProjectWizard.ViewModels
                             // "Project1" to "Proj2" turns "C:\Work\Project1" into "C:\Work", then
                             // "C:\Work\Proj2". On the first call the old name is null, so only a
                             // trailing backslash is removed.
-                            var startingPath = @"\\" + Regex.Escape(_labviewProjectName ?? "") + "$";
+                            var oldNameSuffix = @"\\" + Regex.Escape(_labviewProjectName ?? "") + "$";
                             if (!string.IsNullOrEmpty(ScenarioTargetPath))
                             {
-                                linuxPathFix = Regex.Replace(ScenarioTargetPath, startingPath, "");
+                                parentPath = Regex.Replace(ScenarioTargetPath, oldNameSuffix, "");
                             }
-                            ScenarioTargetPath = linuxPathFix + @"\" + value;
+                            ScenarioTargetPath = parentPath + @"\" + value;
                         }
                         else
                         {
@@ -411,16 +411,16 @@ namespace RficProjectWizard.ViewModels
             {
                 // Ends true only when every item is selected. An empty list therefore turns Select
                 // all on.
-                bool foundUnchecked = true;
+                bool allChecked = true;
                 foreach (ScenarioCheckListItem sc in CurrentScenarioProjects)
                 {
                     if (!sc.IsSelected)
                     {
-                        foundUnchecked = false;
+                        allChecked = false;
                         break;
                     }
                 }
-                AllItemsChecked = foundUnchecked;
+                AllItemsChecked = allChecked;
             }
         }
 
