@@ -47,7 +47,7 @@ namespace RficProjectWizard.Tests
             Assert.Equal(new[] { "LabVIEW 2021" }, page.LabviewVers);
             Assert.True(page.IsLabviewAvailable);
             Assert.Contains("LabVIEW 2021", page.VersionDescription);
-            Assert.StartsWith("Press button", page.RunWizardDescritpion);
+            Assert.StartsWith("Press button", page.RunWizardDescription);
             Assert.Equal(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments) + @"\Project1", page.ScenarioTargetPath);
             Assert.Contains(page.CurrentScenarioProjects, sc => sc.Name == "SpecAn Measurement");
             Assert.DoesNotContain(page.CurrentScenarioProjects, sc => sc.Name.Contains("TestStand"));
@@ -62,7 +62,7 @@ namespace RficProjectWizard.Tests
 
             Assert.False(page.IsLabviewAvailable);
             Assert.Empty(page.LabviewVers);
-            Assert.StartsWith("Not able to run", page.RunWizardDescritpion);
+            Assert.StartsWith("Not able to run", page.RunWizardDescription);
             var ex = Assert.Throws<Exception>(() => page.CallPcw(0));
             Assert.StartsWith("Unable to call into LabVIEW", ex.Message);
         }

@@ -42,7 +42,7 @@ namespace RficProjectWizard.ViewModels
         private bool _addSearchDirs;
         private bool _searchDirsEnabled;
         private string _tsVersionDescription;
-        private string _runWizardDescritpion;
+        private string _runWizardDescription;
 
         public event PropertyChangedEventHandler PropertyChanged;
         protected void OnPropertyChanged(string propertyName)
@@ -219,15 +219,15 @@ namespace RficProjectWizard.ViewModels
             }
         }
 
-        public string RunWizardDescritpion
+        public string RunWizardDescription
         {
-            get { return _runWizardDescritpion; }
+            get { return _runWizardDescription; }
             set
             {
-                if (value != _runWizardDescritpion)
+                if (value != _runWizardDescription)
                 {
-                    _runWizardDescritpion = value;
-                    OnPropertyChanged("RunWizardDescritpion");
+                    _runWizardDescription = value;
+                    OnPropertyChanged("RunWizardDescription");
                 }
             }
         }
@@ -314,11 +314,11 @@ namespace RficProjectWizard.ViewModels
 
                 if (IsLabviewAvailable)
                 {
-                    RunWizardDescritpion = "Press button to run the project creation procedure based on the selections above.";
+                    RunWizardDescription = "Press button to run the project creation procedure based on the selections above.";
                 }
                 else
                 {
-                    RunWizardDescritpion = "Not able to run the project creation. No supported LabVIEW version found.";
+                    RunWizardDescription = "Not able to run the project creation. No supported LabVIEW version found.";
                 }
 
                 EnabledRfStandards.PropertyChanged += OnStandardPropertyChangedEvent;
